@@ -204,7 +204,7 @@ namespace RenleVio.Droid
                                     ShowNotification(response.Order);
                                 }
 
-                                if (_userSession.SelectedNewOrderNotificationType == NewOrderNotificationType.Popup)
+                                if (_userSession.SelectedNewOrderNotificationType == NewOrderNotificationType.OpenApp)
                                 {
                                     _handler.Post(BringAppToFront);
                                 }

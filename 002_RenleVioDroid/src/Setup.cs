@@ -1,19 +1,9 @@
 using Autofac;
 using Android.Content;
 using Splat;
-using Android.Views.InputMethods;
-using RenleVio.Domain.Services;
-using RenleVio.Data.Network;
 using ModernHttpClient;
 using RenleVio.Data.Cache;
 using RenleVio.Diagnostic;
-using RenleVio.Droid.Events;
-using RenleVio.Data.Injections;
-using RenleVio.Domain.Injections;
-using RenleVio.Domain.Messaging.Events;
-using RenleVio.Infrastructure.Messaging.Events;
-using RenleVio.Domain.Validations;
-using RenleVio.Domain.Settings;
 using MediatR;
 using RenleVio.Data.Services;
 using Android.Runtime;
@@ -21,6 +11,7 @@ using RenleVio.Droid.Services;
 using RenleVio.Domain.Gateways;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
+using System.Net.Http;
 
 namespace RenleVio.Droid
 {
@@ -39,6 +30,7 @@ namespace RenleVio.Droid
 			cb.RegisterType<PlatformStuff>().As<IPlatformStuff>().SingleInstance();
 			cb.RegisterType<CookieService>().As<ICookieService>().SingleInstance();
 			cb.RegisterType<GeoLocationService>().As<IGeoLocationService>().SingleInstance();
+			cb.Register(c => new HttpClient(new NativeMessageHandler()));
 
 			// Not marked SingleInstance, so each resolution gets a new settings object.
 			cb.RegisterType<SettingsImplementation>().As<ISettings>();

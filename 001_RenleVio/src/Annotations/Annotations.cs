@@ -6,6 +6,20 @@ using System;
 
 namespace RenleVio.Annotations {
     /// <summary>
+    /// Marks an element whose value may be null, so callers check it before use.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property |
+                    AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class CanBeNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Marks an element whose value is never null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property |
+                    AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
     /// ASP.NET MVC attribute. If applied to a parameter, indicates that the parameter 
     /// is an HTML attribute name. Use this attribute for custom wrappers similar to
     /// <c>System.Web.Mvc.Html.InputExtensions.TextBox(HtmlHelper, String, String, Object)</c>

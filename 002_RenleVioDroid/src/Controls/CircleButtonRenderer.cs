@@ -4,8 +4,9 @@ using Android.OS;
 using RenleVio.Presentation.Base.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using RenleVio.Droid.Controls;
 
-
+[assembly: ExportRenderer(typeof(CircleButton), typeof(CircleButtonRenderer))]
 namespace RenleVio.Droid.Controls
 {
     public class CircleButtonRenderer : ButtonRenderer

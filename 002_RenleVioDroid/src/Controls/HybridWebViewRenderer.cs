@@ -7,7 +7,9 @@ using Android.Webkit;
 using Android.Graphics;
 using AndroidColor = Android.Graphics.Color;
 using RenleVio.Presentation.Base.Controls;
+using RenleVio.Droid.Controls;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(HybridWebView), typeof(HybridWebViewRenderer))]
 namespace RenleVio.Droid.Controls
 {
     public class HybridWebViewRenderer : ViewRenderer<HybridWebView, WebView>

@@ -1,6 +1,5 @@
 using System;
 using Android.Content;
-using Android.Database;
 using Android.Net;
 using Android.Provider;
 

@@ -1,7 +1,5 @@
 using Android.Content;
 using RenleVio.Domain.Gateways;
-using RenleVio.Domain.Messaging.Events;
-using RenleVio.Droid.Events;
 using MediatR;
 using Plugin.CurrentActivity;
 

@@ -38,8 +38,8 @@ namespace RenleVio.Droid.Services
 
             return orientation == Android.Views.SurfaceOrientation.Rotation90 ||
                 orientation == Android.Views.SurfaceOrientation.Rotation270
-                ? DeviceOrientation.Horizontal
-                : DeviceOrientation.Vertical;
+                ? DeviceOrientation.Landscape
+                : DeviceOrientation.Portrait;
         }
 
         public ScreenSize GetSrceenSize()

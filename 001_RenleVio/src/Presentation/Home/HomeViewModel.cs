@@ -8,7 +8,6 @@ using RenleVio.Data.Cache;
 using RenleVio.Data.Services;
 using RenleVio.Domain.Gateways;
 using RenleVio.Presentation.Base;
-using RenleVio.Presentation.DeviceIdScreen;
 using RenleVio.Presentation.Menu;
 using RenleVio.Resx;
 using RenleVio.Utils;
@@ -219,7 +218,7 @@ namespace RenleVio.Presentation.Home
                 {
                     //Запрашиваем включенный флаг всплывающих уведомлений
                     if (_session.SelectedNewOrderNotificationType ==
-                        NotificationType.OrderPopupAndroidOnlyNotification)
+                        NewOrderNotificationType.OpenApp)
                     {
                         await CheckForSystemOverlayPermission();
                     }

@@ -15,7 +15,6 @@ namespace RenleVio.Presentation.Menu
     /// </summary>
     public class MenuItemPageBase : ViewPage<MenuItemViewModel> { }
 
-    [XamlFilePath("Presentation/Menu/MenuItemPage.xaml")]
     public partial class MenuItemPage : MenuItemPageBase, IAnimationPage
     {
         public MenuItemPage(Domain.Models.MenuItem menuItem)
@@ -32,7 +31,7 @@ namespace RenleVio.Presentation.Menu
 
         public void OnAnimationFinished(bool isPopAnimation) { }
 
-        void BackButtonClicked(object sender, System.EventArgs args) { }
+        async void BackButtonClicked(object sender, System.EventArgs args) { await Navigation.PopAsync(); }
 
         public IPageAnimation PageAnimation
         {

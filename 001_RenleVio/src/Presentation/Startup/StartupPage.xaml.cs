@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenleVio.Presentation.Startup
 {
-    [XamlFilePath("Presentation/Startup/StartupPage.xaml")]
     public partial class StartupPage : StartupPageBase, IAnimationPage
     {
         public StartupPage()

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using RenleVio.Extensions;
 using Xamarin.Forms;
 
 namespace RenleVio.Presentation.Base.Controls

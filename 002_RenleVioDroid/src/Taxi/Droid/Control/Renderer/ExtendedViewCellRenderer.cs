@@ -3,7 +3,9 @@ using RenleVio.Presentation.Base.Controls;
 using Android.Widget;
 using Android.Views;
 using Android.Content;
+using Taxi.Droid.Control.Renderer;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ExtendedViewCell), typeof(ExtendedViewCellRenderer))]
 namespace Taxi.Droid.Control.Renderer
 {
     public class ExtendedViewCellRenderer : Xamarin.Forms.Platform.Android.ViewCellRenderer
