@@ -34,14 +34,20 @@ namespace Akavache
     /// </summary>
     public static class BlobCache
     {
-        private static IBlobCache _userAccount;
+        private static SQLitePersistentBlobCache _userAccount;
 
         /// <summary>
         /// Kept under the app's data folder, so it outlives the process.
         /// </summary>
-        public static IBlobCache UserAccount => _userAccount ?? (_userAccount = new SQLitePersistentBlobCache(
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
-                Environment.SpecialFolderOption.Create), "BlobCache", "userblobs")));
+        public static IBlobCache UserAccount
+        {
+            get
+            {
+                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                    Environment.SpecialFolderOption.Create), "BlobCache", "userblobs");
+                return _userAccount?.Folder == folder ? _userAccount : _userAccount = new SQLitePersistentBlobCache(folder);
+            }
+        }
     }
 
     /// <summary>
@@ -83,13 +89,14 @@ namespace Akavache.Sqlite3
     public class SQLitePersistentBlobCache : IBlobCache
     {
         private readonly object _locker = new object();
-        private readonly string _folder;
 
         public SQLitePersistentBlobCache(string folder)
         {
-            _folder = folder;
+            Folder = folder;
             Directory.CreateDirectory(folder);
         }
+
+        internal string Folder { get; }
 
         public IObservable<Unit> Insert(string key, byte[] data, DateTimeOffset? absoluteExpiration = null)
         {
@@ -134,7 +141,7 @@ namespace Akavache.Sqlite3
 
         private string GetPath(string key)
         {
-            return Path.Combine(_folder, Uri.EscapeDataString(key) + ".json");
+            return Path.Combine(Folder, Uri.EscapeDataString(key) + ".json");
         }
 
         private class Entry

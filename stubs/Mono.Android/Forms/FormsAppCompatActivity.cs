@@ -177,11 +177,13 @@ namespace Xamarin.Forms.Platform.Android
                     }
                 }
 
+                // An image takes no taps itself: the button laid over it gets them.
                 var button = element as Button;
                 if (button != null && (button.Text == label || GetImageName(button.ImageSource) == label)
-                    || element.AutomationId == label)
+                    || element.AutomationId == label
+                    || element is Image image && GetImageName(image.Source) == label)
                 {
-                    button = button ?? Visible(element).OfType<Button>().FirstOrDefault();
+                    button = button ?? Visible(element is Image ? element.Parent : element).OfType<Button>().FirstOrDefault();
                     if (button?.IsEnabled == false)
                     {
                         Device.Print("device", label + " is disabled");
