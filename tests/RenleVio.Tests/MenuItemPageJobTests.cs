@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
 using RenleVio.Container;
@@ -24,7 +25,7 @@ namespace RenleVio.Tests
                 var writer = new StringWriter();
                 var device = phone.CreateDevice(writer);
                 device.Launch(typeof(Droid.MainActivity).Assembly);
-                foreach (var line in Phone.PickKyivAndRefuse)
+                foreach (var line in Phone.PickKyivAndRefuse.Append(Phone.SignIn))
                 {
                     device.Input(line);
                 }
