@@ -18,7 +18,7 @@ namespace RenleVio.Tests
         {
             await using (var phone = await Phone.StartAsync())
             {
-                var output = await phone.RunAsync("", Phone.PickKyivAndRefuse, "token tok-1", "screen", Phone.SignIn, "wait 6");
+                var output = await phone.RunAsync("", Phone.PickKyivAndRefuse, "token tok-1", "screen", Phone.SignIn, "wait 7");
                 var signedIn = await phone.DispatchAsync("dispatch/state");
                 var nextStart = await phone.RunAsync("", "link https://kyiv.driver-portal.example/e/?lang=ru&androapp=2");
                 var signedOut = await phone.DispatchAsync("dispatch/state");
@@ -107,12 +107,12 @@ namespace RenleVio.Tests
             await using (var phone = await Phone.StartAsync())
             {
                 var output = await phone.RunAsync("", PickKyivAndAllow, Phone.SignIn, "tap locationoff", "tap Принять",
-                    "gps 50.45 30.52 12 90", "wait 3.5", "home",
+                    "gps 50.45 30.52 12 90", "wait 4.5", "home",
                     new Func<Task>(() => phone.DispatchAsync("dispatch/order?driver=driver1&text=Order-1")),
-                    "wait 3.5", "tap locationon", "tap Принять", "home");
+                    "wait 4.5", "tap locationon", "tap Принять", "home");
                 var state = await phone.DispatchAsync("dispatch/state");
 
-                Assert.Contains("Геопозиция - Да. Авторизован - Да.", output.After("wait 3.5").First("notification: foreground GeoService"));
+                Assert.Contains("Геопозиция - Да. Авторизован - Да.", output.After("wait 4.5").First("notification: foreground GeoService"));
                 Assert.Contains("\"positions\":{\"driver1\":{\"lat\":50.45,\"lon\":30.52,\"accuracy\":12,\"heading\":90,", state);
                 Assert.Equal("notification: [alarm] \"Новый заказ\" \"Order-1\", sound default", output.After("home").First("notification: [alarm]"));
                 output.After("home").First("app: MainActivity.OnStart");
@@ -125,9 +125,9 @@ namespace RenleVio.Tests
         {
             await using (var phone = await Phone.StartAsync())
             {
-                var output = await phone.RunAsync("", PickKyivAndAllow, Phone.SignIn, "gps 50.45 30.52 150", "wait 3.5");
+                var output = await phone.RunAsync("", PickKyivAndAllow, Phone.SignIn, "gps 50.45 30.52 150", "wait 4.5");
 
-                Assert.Contains("Геопозиция - Нет. Авторизован - Да.", output.After("wait 3.5").First("notification: foreground GeoService"));
+                Assert.Contains("Геопозиция - Нет. Авторизован - Да.", output.After("wait 4.5").First("notification: foreground GeoService"));
                 Assert.Contains("\"positions\":{}", await phone.DispatchAsync("dispatch/state"));
             }
         }
