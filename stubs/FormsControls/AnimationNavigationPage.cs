@@ -8,15 +8,12 @@ namespace FormsControls.Base
 {
     public enum AnimationType
     {
-        Empty,
         Fade,
         Slide
     }
 
     public enum AnimationSubtype
     {
-        Default,
-        FromLeft,
         FromRight,
         FromTop,
         FromBottom
@@ -26,8 +23,7 @@ namespace FormsControls.Base
     {
         Short,
         Normal,
-        Medium,
-        Long
+        Medium
     }
 
     public interface IPageAnimation

@@ -13,9 +13,7 @@ namespace Plugin.Permissions.Abstractions
 {
     public enum Permission
     {
-        Unknown,
         Camera,
-        Location,
         LocationAlways,
         LocationWhenInUse,
         Phone
@@ -24,10 +22,7 @@ namespace Plugin.Permissions.Abstractions
     public enum PermissionStatus
     {
         Denied,
-        Disabled,
-        Granted,
-        Restricted,
-        Unknown
+        Granted
     }
 
     public interface IPermissions

@@ -217,15 +217,12 @@ namespace Android.App
 
     public enum StartCommandResult
     {
-        NotSticky = 2,
         Sticky = 1
     }
 
     [Flags]
     public enum StartCommandFlags
     {
-        Redelivery = 1,
-        Retry = 2
     }
 
     public abstract class Service : Context
@@ -268,14 +265,12 @@ namespace Android.App
 
     public enum NotificationPriority
     {
-        Default = 0,
-        High = 1
+        Default = 0
     }
 
     [Flags]
     public enum NotificationDefaults
     {
-        Sound = 1,
         Vibrate = 2,
         Lights = 4
     }

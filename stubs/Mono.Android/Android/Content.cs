@@ -241,8 +241,7 @@ namespace Android.Content.PM
 
     public enum LaunchMode
     {
-        Multiple,
-        SingleTop
+        SingleTop = 1
     }
 
     public enum Permission

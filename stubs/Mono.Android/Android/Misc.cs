@@ -89,8 +89,7 @@ namespace Android.Widget
 {
     public enum ToastLength
     {
-        Short,
-        Long
+        Short
     }
 
     public class Toast : Java.Lang.Object
@@ -238,7 +237,6 @@ namespace Android.Hardware
 
     public enum SensorStatus
     {
-        AccuracyHigh = 3
     }
 
     public class Sensor : Java.Lang.Object

@@ -18,12 +18,10 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Kitkat = 19,
         Lollipop = 21,
         M = 23,
         O = 26,
-        Q = 29,
-        R = 30
+        Q = 29
     }
 
     public static class Build

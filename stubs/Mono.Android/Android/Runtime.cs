@@ -13,9 +13,7 @@ namespace Android.Runtime
 
     public enum JniHandleOwnership
     {
-        DoNotTransfer,
-        TransferLocalRef,
-        TransferGlobalRef
+        DoNotTransfer
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]

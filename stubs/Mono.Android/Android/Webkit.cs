@@ -35,9 +35,7 @@ namespace Android.Webkit
     {
         public enum PluginState
         {
-            On,
-            OnDemand,
-            Off
+            On
         }
 
         public bool JavaScriptEnabled { get; set; }

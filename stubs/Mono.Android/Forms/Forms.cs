@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -131,10 +130,9 @@ namespace Xamarin.Forms.Platform.Android
             return Color.Default;
         }
 
-        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
         {
-            var response = await DeviceHost.Network.SendAsync(new HttpRequestMessage(HttpMethod.Get, uri), cancellationToken);
-            return await response.Content.ReadAsStreamAsync();
+            throw new NotSupportedException("The app loads no images from the network.");
         }
 
         public IIsolatedStorageFile GetUserStoreForApplication()
@@ -149,9 +147,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public void OpenUriAction(Uri uri)
         {
-            var intent = new global::Android.Content.Intent(global::Android.Content.Intent.ActionView,
-                global::Android.Net.Uri.Parse(uri.AbsoluteUri));
-            global::Android.App.Application.Context.StartActivity(intent);
+            throw new NotSupportedException("The app opens addresses through Android's intents.");
         }
 
         public void QuitApplication()

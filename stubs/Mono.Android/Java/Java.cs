@@ -13,14 +13,6 @@ namespace Java.Lang
     /// </summary>
     public class Object : IJavaObject, IDisposable
     {
-        public Object()
-        {
-        }
-
-        protected Object(IntPtr handle, JniHandleOwnership transfer)
-        {
-        }
-
         /// <summary>
         /// A Java array of objects, as the binding marshals .NET arrays.
         /// </summary>
@@ -69,17 +61,6 @@ namespace Java.Lang
 
     public sealed class String : Object
     {
-        private readonly string _value;
-
-        public String(string value)
-        {
-            _value = value;
-        }
-
-        public override string ToString()
-        {
-            return _value;
-        }
     }
 
     public class Thread : Object
