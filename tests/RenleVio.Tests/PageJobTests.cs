@@ -74,7 +74,7 @@ namespace RenleVio.Tests
                 Assert.EndsWith("package com.google.android.apps.maps -> com.google.android.apps.maps", output.First("intent:"));
                 Assert.Equal("intent: android.intent.action.VIEW market://details?id=com.waze -> com.android.vending",
                     output.After("js jsBridge.invokeAction https://waze.com/ul?ll=50.4,30.5").First("intent:"));
-                Assert.Equal("intent: android.intent.action.SEND  package cityguide.probki.net type vnd.android.cursor.item/vnd.net.probki.cityguide.cmd " +
+                Assert.Equal("intent: android.intent.action.SEND package cityguide.probki.net type vnd.android.cursor.item/vnd.net.probki.cityguide.cmd " +
                     "android.intent.extra.TEXT=cgcmd setroute 1 50.4 30.5 -> cityguide.probki.net",
                     output.After("js jsBridge.invokeAction cityguide://route?finish=50.4,30.5").First("intent:"));
             }

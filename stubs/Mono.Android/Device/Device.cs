@@ -295,7 +295,8 @@ namespace DeviceHost
 
             var app = FindApp(intent);
             var extras = string.Concat(intent.Extras.Select(extra => " " + extra.Key + "=" + extra.Value));
-            Print("intent", intent.Action + " " + intent.Data + (intent.Package == null ? "" : " package " + intent.Package)
+            Print("intent", intent.Action + (intent.Data == null ? "" : " " + intent.Data)
+                + (intent.Package == null ? "" : " package " + intent.Package)
                 + (intent.Type == null ? "" : " type " + intent.Type) + extras
                 + (app == null ? " -> no app handles it" : " -> " + app));
             if (app == null)
