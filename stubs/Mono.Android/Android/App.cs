@@ -329,7 +329,7 @@ namespace Android.App
 
         public void Notify(int id, Notification notification)
         {
-            Device.Current.Notifications.Show(id, notification);
+            Device.Current.Notifications.Show(notification);
         }
     }
 

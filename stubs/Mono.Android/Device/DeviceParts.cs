@@ -147,7 +147,7 @@ namespace DeviceHost
                 + DescribeSound(channel));
         }
 
-        public void Show(int id, Notification notification)
+        public void Show(Notification notification)
         {
             Device.Current.Print("notification", Describe(notification));
         }
