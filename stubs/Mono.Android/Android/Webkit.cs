@@ -165,8 +165,6 @@ namespace Android.Webkit
 
         public string Title { get; private set; }
 
-        internal List<string> EvaluatedScripts { get; } = new List<string>();
-
         public void SetWebViewClient(WebViewClient client)
         {
             _client = client;
@@ -187,9 +185,12 @@ namespace Android.Webkit
             _interfaces.Remove(interfaceName);
         }
 
+        /// <summary>
+        /// Scripts don't run here; the device prints each one the app hands the page.
+        /// </summary>
         public void EvaluateJavascript(string script, IValueCallback resultCallback)
         {
-            EvaluatedScripts.Add(script);
+            Device.Current.Print("web", "script " + script);
         }
 
         public void StopLoading()
@@ -209,7 +210,7 @@ namespace Android.Webkit
         {
             if (url.StartsWith("javascript:"))
             {
-                EvaluatedScripts.Add(url.Substring("javascript:".Length));
+                EvaluateJavascript(url.Substring("javascript:".Length), null);
                 return;
             }
 
