@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -58,7 +59,7 @@ namespace RenleVio.Tests
                 var nextStart = await phone.RunAsync("");
 
                 Assert.Contains("web https://kyiv.driver-portal.example/e/?lang=ru&androapp=2 \"Вход водителя\" zoom 100 height 556",
-                    output.After("tap Выбрать").First("screen: HomePage"));
+                    output.After("tap Выбрать").Lines.TakeWhile(line => !line.StartsWith("input:")).Last(line => line.StartsWith("screen:")));
                 Assert.Equal("web: started https://kyiv.driver-portal.example/workpage//mainapp/?lang=ru&androapp=2",
                     output.After("tap home").First("web: started"));
                 Assert.Equal("web: progress 10", output.After("tap home").First("web: progress"));
