@@ -6,7 +6,7 @@ using Xunit;
 namespace RenleVio.Tests
 {
     /// <summary>
-    /// Jobs 5 to 8 and 11 of shared/JOBS.md: signing in, location, permissions, positions, pushes.
+    /// Signing in and out, location, permissions, positions, pushes.
     /// </summary>
     public class DriverJobTests
     {

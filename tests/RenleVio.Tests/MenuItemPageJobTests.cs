@@ -11,7 +11,7 @@ using Xunit;
 namespace RenleVio.Tests
 {
     /// <summary>
-    /// Job 17 of shared/JOBS.md. Nothing in the app pushes MenuItemPage, so this test takes the
+    /// The menu item page. Nothing in the app pushes MenuItemPage, so this test takes the
     /// caller's part, through the app's navigator on the running app.
     /// </summary>
     [Collection(InProcess.Name)]

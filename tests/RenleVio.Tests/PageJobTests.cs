@@ -6,8 +6,7 @@ using Xunit;
 namespace RenleVio.Tests
 {
     /// <summary>
-    /// Jobs 9, 10 and 12 to 16 of shared/JOBS.md: the menu, its settings, the page's links and the
-    /// Back key.
+    /// The menu, its settings, the page's links and the Back key.
     /// </summary>
     public class PageJobTests
     {

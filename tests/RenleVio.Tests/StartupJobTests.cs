@@ -5,7 +5,7 @@ using Xunit;
 namespace RenleVio.Tests
 {
     /// <summary>
-    /// Jobs 1 to 4 of shared/JOBS.md, each run on the device as the driver runs it.
+    /// Launch, the city list, picking a city and the home page.
     /// </summary>
     public class StartupJobTests
     {

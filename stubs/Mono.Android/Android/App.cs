@@ -63,10 +63,6 @@ namespace Android.App
     {
         private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
 
-        public Application()
-        {
-        }
-
         public Application(IntPtr javaReference, JniHandleOwnership transfer)
         {
         }
@@ -368,8 +364,7 @@ namespace Android.Views
     {
         Rotation0,
         Rotation90,
-        Rotation180,
-        Rotation270
+        Rotation270 = 3
     }
 
     public interface IWindowManager : IJavaObject

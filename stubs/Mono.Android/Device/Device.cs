@@ -114,9 +114,7 @@ namespace DeviceHost
             Run(() =>
             {
                 var type = Package.ApplicationType;
-                var application = (Application)(type == typeof(Application)
-                    ? Activator.CreateInstance(type)
-                    : Activator.CreateInstance(type, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer));
+                var application = (Application)Activator.CreateInstance(type, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
                 Application.Context = application;
                 Print("app", type.Name + ".OnCreate");
                 application.OnCreate();

@@ -51,8 +51,7 @@ namespace DeviceHost
                 Name = (string)manifest.Attribute("package"),
                 VersionName = (string)manifest.Attribute(android + "versionName"),
                 Resources = new Resources(names, strings),
-                ApplicationType = types.FirstOrDefault(type => type.GetCustomAttribute<ApplicationAttribute>() != null)
-                    ?? typeof(Application),
+                ApplicationType = types.First(type => type.GetCustomAttribute<ApplicationAttribute>() != null),
                 LauncherActivity = types.First(type => type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true),
                 Services = types.Where(type => type.GetCustomAttribute<ServiceAttribute>() != null).ToArray()
             };

@@ -37,8 +37,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
-        VisualElement Element { get; }
-
         /// <summary>
         /// The native view that shows the element.
         /// </summary>
@@ -55,8 +53,6 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public TElement Element { get; private set; }
-
-        VisualElement IVisualElementRenderer.Element => Element;
 
         public virtual AView NativeView => this;
 

@@ -53,10 +53,7 @@ namespace Java.Lang
     {
         public Boolean(bool value)
         {
-            Value = value;
         }
-
-        public bool Value { get; }
     }
 
     public sealed class String : Object

@@ -3,8 +3,7 @@ using Xamarin.Forms;
 namespace RenleVio.Presentation.Base.Controls
 {
     /// <summary>
-    /// A button whose platform renderer may give it a raised look; ElevationEnabled turns that
-    /// off.
+    /// A button with a bindable ElevationEnabled that the markup sets.
     /// </summary>
     public class ButtonWithElevation : Button
     {
