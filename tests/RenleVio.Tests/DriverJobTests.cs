@@ -76,14 +76,14 @@ namespace RenleVio.Tests
             {
                 var output = await phone.RunAsync("", "tap Киев", "tap Выбрать", "tap Подтвердить", "deny", "tap Принять",
                     "tap Принять", "deny", "tap Принять", "deny");
-                var nextStart = await phone.RunAsync("", "tap Отмена", "tap Принять");
+                var nextStart = await phone.RunAsync("", "tap Подтвердить", "back", "tap Принять", "tap Принять");
 
                 Assert.Equal($"dialog: \"{AppResources.AndroidOverlayPermissionDeniedMessage}\" [Принять]", output.After("deny").First("dialog:"));
                 Assert.Equal($"dialog: \"{AppResources.LocationPermissionDeniedMessage}\" [Принять]",
                     output.After("tap Принять").After("deny").First("dialog:"));
                 Assert.False(output.After("tap Принять").After("deny").After("deny").Has("service:"));
                 Assert.Equal($"dialog: \"{AppResources.LocationPermissionRationalMessage}\" [Принять]",
-                    nextStart.After("tap Принять").First("dialog:"));
+                    nextStart.After("back").After("tap Принять").After("tap Принять").First("dialog:"));
             }
         }
 

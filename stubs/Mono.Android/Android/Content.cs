@@ -55,11 +55,12 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// The app's own folder for files of the given kind, in the device's data folder.
+        /// The app's own folder for files of the given kind (all kinds when null), in the device's
+        /// data folder.
         /// </summary>
         public Java.IO.File GetExternalFilesDir(string type)
         {
-            return new Java.IO.File(System.IO.Path.Combine(Device.Current.Settings.DataFolder, "external", type));
+            return new Java.IO.File(System.IO.Path.Combine(Device.Current.Settings.DataFolder, "external", type ?? string.Empty));
         }
     }
 

@@ -4,9 +4,11 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using DeviceHost;
 
 namespace AndroidX.Core.App
 {
@@ -75,9 +77,28 @@ namespace AndroidX.Core.Content
     {
         private static readonly Dictionary<string, string> Paths = new Dictionary<string, string>();
 
+        /// <summary>
+        /// The address under the name of the provider's path whose folder holds the file. Of the
+        /// kinds of path, the device has the app's external files folder.
+        /// </summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            var uri = "content://" + authority + "/my_images/" + System.IO.Path.GetFileName(file.AbsolutePath);
+            var path = System.IO.Path.GetFullPath(file.AbsolutePath);
+            var root = context.GetExternalFilesDir(null).AbsolutePath;
+            var shared = Device.Current.Package.GetFileProviderPaths(authority).Elements("external-files-path")
+                .Select(element => (Name: (string)element.Attribute("name"),
+                    Folder: System.IO.Path.GetFullPath(System.IO.Path.Combine(root, (string)element.Attribute("path") ?? string.Empty))))
+                .Where(entry => path.StartsWith(entry.Folder + System.IO.Path.DirectorySeparatorChar))
+                .OrderByDescending(entry => entry.Folder.Length)
+                .FirstOrDefault();
+            if (shared.Name == null)
+            {
+                throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + path);
+            }
+
+            var relative = path.Substring(shared.Folder.Length + 1).Replace(System.IO.Path.DirectorySeparatorChar, '/');
+            var uri = "content://" + authority + "/" + Uri.EscapeDataString(shared.Name) + "/"
+                + string.Join("/", relative.Split('/').Select(Uri.EscapeDataString));
             lock (Paths)
             {
                 Paths[uri] = file.AbsolutePath;

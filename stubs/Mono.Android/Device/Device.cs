@@ -140,9 +140,18 @@ namespace DeviceHost
                     RunOnMain(() => WithPlatform(platform => platform.Tap(argument)));
                     break;
                 case "back":
+                case "launch":
+                    // Leaving a settings screen or a permission prompt that waits for its answer
+                    // refuses it, as on Android.
+                    if (_answers.Count > 0)
+                    {
+                        Answer(false);
+                        break;
+                    }
+
                     RunOnMain(() =>
                     {
-                        if (_activity != null && _resumed)
+                        if (parts[0] == "back" && _activity != null && _resumed)
                         {
                             _activity.OnBackPressed();
                         }
@@ -154,9 +163,6 @@ namespace DeviceHost
                     break;
                 case "home":
                     RunOnMain(() => Stop());
-                    break;
-                case "launch":
-                    RunOnMain(BringToFront);
                     break;
                 case "allow":
                 case "deny":

@@ -19,6 +19,11 @@ namespace DeviceHost
     /// </summary>
     internal class AppPackage
     {
+        private static readonly XNamespace AndroidNamespace = "http://schemas.android.com/apk/res/android";
+
+        private string _folder;
+        private XElement _manifest;
+
         public string Name { get; private set; }
 
         public string VersionName { get; private set; }
@@ -35,7 +40,6 @@ namespace DeviceHost
         {
             var folder = Path.GetDirectoryName(assembly.Location);
             var manifest = XElement.Load(Path.Combine(folder, "Properties", "AndroidManifest.xml"));
-            XNamespace android = "http://schemas.android.com/apk/res/android";
             var types = assembly.GetTypes();
             var names = types.Where(type => type.Name == "Resource" && type.GetNestedTypes().Any())
                 .SelectMany(type => type.GetNestedTypes())
@@ -48,8 +52,10 @@ namespace DeviceHost
                 .ToDictionary(element => (string)element.Attribute("name"), element => element.Value);
             return new AppPackage
             {
+                _folder = folder,
+                _manifest = manifest,
                 Name = (string)manifest.Attribute("package"),
-                VersionName = (string)manifest.Attribute(android + "versionName"),
+                VersionName = (string)manifest.Attribute(AndroidNamespace + "versionName"),
                 Resources = new Resources(names, strings),
                 ApplicationType = types.First(type => type.GetCustomAttribute<ApplicationAttribute>() != null),
                 LauncherActivity = types.First(type => type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true),
@@ -64,6 +70,22 @@ namespace DeviceHost
         {
             return Services.First(type => type.GetCustomAttributes<IntentFilterAttribute>()
                 .Any(filter => filter.Actions.Contains(action)));
+        }
+
+        /// <summary>
+        /// The paths that the manifest's file provider for the authority shares: the xml resource
+        /// its FILE_PROVIDER_PATHS meta-data names. An authority the manifest doesn't declare fails
+        /// as on Android.
+        /// </summary>
+        public XElement GetFileProviderPaths(string authority)
+        {
+            var provider = _manifest.Descendants("provider").FirstOrDefault(element =>
+                    ((string)element.Attribute(AndroidNamespace + "authorities")).Split(';').Contains(authority))
+                ?? throw new Java.Lang.IllegalArgumentException("Couldn't find meta-data for provider with authority " + authority);
+            var resource = (string)provider.Elements("meta-data")
+                .First(element => (string)element.Attribute(AndroidNamespace + "name") == "android.support.FILE_PROVIDER_PATHS")
+                .Attribute(AndroidNamespace + "resource");
+            return XElement.Load(Path.Combine(_folder, "Resources", resource.TrimStart('@') + ".xml"));
         }
 
         private static string GetKind(string className)

@@ -56,6 +56,13 @@ namespace Java.Lang
         }
     }
 
+    public class IllegalArgumentException : Exception
+    {
+        public IllegalArgumentException(string message) : base(message)
+        {
+        }
+    }
+
     public sealed class String : Object
     {
     }
