@@ -13,6 +13,7 @@ using RenleVio.Data.Api;
 using RenleVio.Data.Cache;
 using RenleVio.Data.Services;
 using RenleVio.Domain.Models;
+using RenleVio.Droid.Services;
 using RenleVio.Helpers;
 using RenleVio.Presentation.Base.Controls;
 using Xunit;
@@ -20,8 +21,8 @@ using Xunit;
 namespace RenleVio.Tests
 {
     /// <summary>
-    /// The session's fallbacks and address rules, the API client's parsing and addresses, and the
-    /// menu cache.
+    /// The session's fallbacks and address rules, the API client's parsing and addresses, the menu
+    /// and city caches, and reading the portal cookie.
     /// </summary>
     [Collection(InProcess.Name)]
     public class DataTests
@@ -136,6 +137,34 @@ namespace RenleVio.Tests
             await service.GetMenuItems("d", "c2", "ru");
 
             Assert.Equal(new[] { "c1", "c2" }, server.Requests.Select(uri => uri.ParseQueryString()["cookie"]));
+        }
+
+        [Fact]
+        public async Task CityService_KeepsCitiesApartByLanguage()
+        {
+            InProcess.UseDataFolder();
+            var server = new FakeServer(uri => "{\"Cities\":[{\"id\":1,\"name\":\"Киев\"}]}");
+            var service = new CityService(new ApiClient(new HttpClient(server), new ApiUriBuilder()));
+
+            await service.GetCitiesAsync("ru");
+            await service.GetCitiesAsync("en");
+            await service.GetCitiesAsync("ru");
+
+            Assert.Equal(new[] { "ru", "en" }, server.Requests.Select(uri => uri.ParseQueryString()["lang"]));
+        }
+
+        [Fact]
+        public async Task CookieService_ReadsPortalCookieWholeWhenItsValueHoldsEquals()
+        {
+            await using (var phone = await Phone.StartAsync(serverUp: false))
+            {
+                var device = phone.CreateDevice(new StringWriter());
+                var cookies = new CookieService();
+                device.Run(() => cookies.SetCookie("kyiv.driver-portal.example", "lang=ru; drvcookie=YWJjZA=="));
+                device.Input("quit");
+
+                Assert.Equal("YWJjZA==", cookies.GetCookie("kyiv.driver-portal.example"));
+            }
         }
 
         [Fact]

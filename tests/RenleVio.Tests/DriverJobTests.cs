@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using RenleVio.Resx;
 using Xunit;
@@ -16,20 +17,33 @@ namespace RenleVio.Tests
         [Fact]
         public async Task SignInAndOut_SendsAndDropsTokenAndKeepsCookiesForNextStart()
         {
-            await using (var phone = await Phone.StartAsync())
+            // The dispatch server writes each request it answers on a line of the console.
+            var console = Console.Out;
+            var requests = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(requests));
+            try
             {
-                var output = await phone.RunAsync("", Phone.PickKyivAndRefuse, "token tok-1", "screen", Phone.SignIn, "wait 7");
-                var signedIn = await phone.DispatchAsync("dispatch/state");
-                var nextStart = await phone.RunAsync("", "link https://kyiv.driver-portal.example/e/?lang=ru&androapp=2");
-                var signedOut = await phone.DispatchAsync("dispatch/state");
+                await using (var phone = await Phone.StartAsync())
+                {
+                    var output = await phone.RunAsync("", Phone.PickKyivAndRefuse, "token tok-1", "screen", Phone.SignIn, "wait 7");
+                    var signedIn = await phone.DispatchAsync("dispatch/state");
+                    var nextStart = await phone.RunAsync("", "link https://kyiv.driver-portal.example/e/?lang=ru&androapp=2", "wait 6");
+                    var signedOut = await phone.DispatchAsync("dispatch/state");
 
-                Assert.DoesNotContain("[settingsmenu]", output.After("screen").First("screen:"));
-                Assert.Contains("[settingsmenu]", output.After(Phone.SignIn).First("screen:"));
-                Assert.Contains("\"driver1\":{\"tok-1\":\"1\"}", signedIn);
-                Assert.Equal("web: finished https://kyiv.driver-portal.example/workpage//mainapp/?lang=ru&androapp=2 \"Главная\"",
-                    nextStart.First("web: finished"));
-                Assert.DoesNotContain("[settingsmenu]", nextStart.After("link https://kyiv.driver-portal.example/e/?lang=ru&androapp=2").First("screen:"));
-                Assert.Contains("\"tokens\":{}", signedOut);
+                    Assert.DoesNotContain("[settingsmenu]", output.After("screen").First("screen:"));
+                    Assert.Contains("[settingsmenu]", output.After(Phone.SignIn).First("screen:"));
+                    Assert.Contains("\"driver1\":{\"tok-1\":\"1\"}", signedIn);
+                    Assert.Equal("web: finished https://kyiv.driver-portal.example/workpage//mainapp/?lang=ru&androapp=2 \"Главная\"",
+                        nextStart.First("web: finished"));
+                    Assert.DoesNotContain("[settingsmenu]", nextStart.After("link https://kyiv.driver-portal.example/e/?lang=ru&androapp=2").First("screen:"));
+                    Assert.Contains("\"tokens\":{}", signedOut);
+                    Assert.Single(requests.ToString().Split('\n'), line => line.Contains("addtoken/") && line.Contains("devicetoken=tok-1&"));
+                    Assert.DoesNotContain("drvcookie", File.ReadAllText(Path.Combine(phone.DataFolder, "files", "Settings.json")));
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
             }
         }
 

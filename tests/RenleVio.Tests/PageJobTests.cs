@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using RenleVio.Resx;
@@ -112,13 +114,19 @@ namespace RenleVio.Tests
             await using (var phone = await Phone.StartAsync())
             {
                 var output = await phone.RunAsync("", Phone.PickKyivAndRefuse, "upload", "deny", "tap Принять",
-                    "upload", "tap Принять", "allow");
+                    "upload", "tap Принять", "allow", new Func<Task>(() =>
+                    {
+                        // The external storage goes away: its folder can't be made.
+                        Directory.Delete(Path.Combine(phone.DataFolder, "external"), true);
+                        return File.WriteAllTextAsync(Path.Combine(phone.DataFolder, "external"), "");
+                    }), "upload");
 
                 Assert.Equal($"dialog: \"{AppResources.CameraPermissionDeniedMessage}\" [Принять]", output.After("upload").First("dialog:"));
                 Assert.Equal("web: upload answered []", output.After("upload").First("web: upload"));
                 output.After("allow").First("intent: android.media.action.IMAGE_CAPTURE -> camera, photo saved to ");
                 Assert.StartsWith("web: upload answered [content://com.renlevio.driver.fileprovider/my_images/JPEG_",
                     output.After("allow").First("web: upload"));
+                Assert.Equal("web: upload answered []", output.After("allow").After("upload").First("web: upload"));
             }
         }
 

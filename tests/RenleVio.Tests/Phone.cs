@@ -36,6 +36,11 @@ namespace RenleVio.Tests
 
         private string Hosts => $"driver-api.example,*.driver-portal.example=http://127.0.0.1:{_port}";
 
+        /// <summary>
+        /// The device's data folder: the app's settings, cookies and files.
+        /// </summary>
+        public string DataFolder => _data;
+
         public static async Task<Phone> StartAsync(bool serverUp = true)
         {
             var phone = new Phone();

@@ -100,6 +100,7 @@ namespace RenleVio.Droid.Controls
                 catch (System.Exception ex)
                 {
                     Crashes.TrackError(ex);
+                    _uploadMessage.OnReceiveValue(GetDefaultCallbackValue());
                 }
                 if (photoFile != null)
                 {
@@ -124,10 +125,14 @@ namespace RenleVio.Droid.Controls
                 if (_photoUri != null)
                 {
                     _userSession.IsNavigating = false;
-                    results = (Java.Lang.Object)new[] { _photoUri };
-                    if (IsPreLollipop())
+                    // Only a photo taken is handed on: a cancelled camera leaves the file empty.
+                    if (resultCode == Android.App.Result.Ok)
                     {
-                        results = _photoUri;
+                        results = (Java.Lang.Object)new[] { _photoUri };
+                        if (IsPreLollipop())
+                        {
+                            results = _photoUri;
+                        }
                     }
                 }
             }

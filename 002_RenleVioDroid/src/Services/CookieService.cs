@@ -63,10 +63,10 @@ namespace RenleVio.Droid.Services
 					if (breakCookie.Contains("cookie"))
 					{
 						var separator = new string[] { "=" };
-						// Only the first '=' separates the value. When a part has no '=', str has
-						// one element and str[1] throws.
-						var str = breakCookie.Split(separator, StringSplitOptions.None);
-						if(str.Length > 0)
+						// Only the first '=' separates the value. A part with no '=' has no value
+						// and is passed over.
+						var str = breakCookie.Split(separator, 2, StringSplitOptions.None);
+						if(str.Length > 1)
 						{ 
 							cookies = str[1];
 							break;

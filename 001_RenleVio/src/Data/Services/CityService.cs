@@ -23,7 +23,7 @@ namespace RenleVio.Data.Services
         {
             return await BlobCache
                 .UserAccount
-                .GetOrFetchObject(Keys.Cities, () => _apiClient.GetCitiesAsync(lang), DateTimeOffset.Now.AddDays(1));
+                .GetOrFetchObject(Keys.Cities + "_" + lang, () => _apiClient.GetCitiesAsync(lang), DateTimeOffset.Now.AddDays(1));
         }
 
         public async Task SaveSelectedCity(City city)

@@ -42,6 +42,8 @@ namespace RenleVio.Presentation.Home
         private bool _menuAvailable;
         private int _webViewTextZoom;
         private MenuPage _menuPage;
+        private CancellationTokenSource _subscriptionCancellation = new CancellationTokenSource();
+        private CancellationTokenSource _iosIndicatorCancellation;
 
         public HomeViewModel(UserSession session, WebViewService webViewService, IUserService userService,
             IPlatformStuff platformStuff, INavigator navigator, IGeoLocationService geoLocationService,
@@ -346,7 +348,9 @@ namespace RenleVio.Presentation.Home
             IsLoading = true;
             if (Device.RuntimePlatform == "iOS")
             {
-                StartIosFakeIndicator(new CancellationTokenSource());
+                _iosIndicatorCancellation?.Cancel();
+                _iosIndicatorCancellation = new CancellationTokenSource();
+                StartIosFakeIndicator(_iosIndicatorCancellation);
             }
         }
 
@@ -361,11 +365,12 @@ namespace RenleVio.Presentation.Home
             _session.LastVisitedUrl = url;
             var isLoginUrl = _session.IsLastVisitedUrlLogin;
             MenuAvailable = !isLoginUrl;
-            // Landing on the login page drops all cookies and the notification subscription, so
-            // the previous user's session is not kept.
+            // Landing on the login page drops all cookies, their raw copy and the notification
+            // subscription, so the previous user's session is not kept.
             if (isLoginUrl)
             {
                 _cookieService.ClearAllCookies();
+                _userCache.RawCookies = null;
                 UnsubscribeFromNotifications();
             }
 
@@ -485,8 +490,7 @@ namespace RenleVio.Presentation.Home
         /// <summary>
         /// This does nothing when the user service refuses token changes. The call is not awaited.
         /// It starts after a 5 s delay off the UI thread, and failures go to App Center instead of
-        /// being thrown. A later unsubscribe has no delay, so the two calls can finish in either
-        /// order.
+        /// being thrown. An unsubscribe during the delay cancels it.
         /// </summary>
         private void SubscribeForNotifications()
         {
@@ -497,10 +501,15 @@ namespace RenleVio.Presentation.Home
 
             // "0" is sent for iOS and "1" for every other platform.
             var platformType = Device.RuntimePlatform == Device.iOS ? "0" : "1";
+            var cancellation = _subscriptionCancellation.Token;
 
             Task.Run(async () =>
             {
                 await Task.Delay(TimeSpan.FromSeconds(5));
+                if (cancellation.IsCancellationRequested)
+                {
+                    return;
+                }
 
                 try
                 {
@@ -515,6 +524,8 @@ namespace RenleVio.Presentation.Home
 
         private void UnsubscribeFromNotifications()
         {
+            _subscriptionCancellation.Cancel();
+            _subscriptionCancellation = new CancellationTokenSource();
             if (!_userService.CanSendOrRemoveDeviceToken())
             {
                 return;
