@@ -56,9 +56,9 @@ namespace RenleVio.Data.Api
             builder.Path += $"{(int)position.Heading}/";
             // Seconds since the Unix epoch in UTC, for example 1970-01-02 00:00 UTC gives 86400.
             // The int cast overflows after the year 2038.
-            var s = (int)((position.Timestamp.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);  // время в формате unix
+            var unixTime = (int)((position.Timestamp.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);  // время в формате unix
             // The path ends in a double slash before the query.
-            builder.Path += $"{s}//";
+            builder.Path += $"{unixTime}//";
 
             var query = "drvapp=1";
             query += $"&cookie={cookie}";

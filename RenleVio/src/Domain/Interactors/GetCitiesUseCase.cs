@@ -39,8 +39,8 @@ namespace RenleVio.Domain.Interactors
             {
                 // The cookies on the request are not passed on; only the language reaches the
                 // service.
-                var city = await _cityService.GetCitiesAsync(request.Language);
-                return new GetCitiesResponseMessage(validationResult, city);
+                var cities = await _cityService.GetCitiesAsync(request.Language);
+                return new GetCitiesResponseMessage(validationResult, cities);
             }
             catch (Exception e)
             {

@@ -7,12 +7,12 @@ namespace RenleVio.Domain.Interactors
     public class GetMenuItemsResponseMessage
     {
         /// <summary>
-        /// The parameter named cities holds the menu entries; it is null on any failure.
+        /// The menu items are null on any failure.
         /// </summary>
-        public GetMenuItemsResponseMessage(ValidationResult validationResult, IList<MenuItem> cities = null)
+        public GetMenuItemsResponseMessage(ValidationResult validationResult, IList<MenuItem> menuItems = null)
         {
             ValidationResult = validationResult;
-            MenuItems = cities;
+            MenuItems = menuItems;
         }
 
         public ValidationResult ValidationResult { get; }

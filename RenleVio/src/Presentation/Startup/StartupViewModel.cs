@@ -16,7 +16,7 @@ namespace RenleVio.Presentation.Startup
     {
         private readonly INavigator _navigator;
         private readonly GetCitiesUseCase _getCitiesUseCase;
-        private readonly GetSelectedCityUseCase _getSelectedCityUse;
+        private readonly GetSelectedCityUseCase _getSelectedCityUseCase;
         private readonly SaveSelectedCityUseCase _saveSelectedCityUseCase;
         private readonly UserSession _userSession;
         private readonly IUserService _userService;
@@ -31,15 +31,15 @@ namespace RenleVio.Presentation.Startup
         public StartupViewModel(INavigator navigator, GetCitiesUseCase getCitiesUseCase,
             IUserService userService,
             GetSelectedCityUseCase getSelectedCityUseCase,
-            UserSession userSession, SaveSelectedCityUseCase saveSelectedCityUseCase, IMenuService menuservice)
+            UserSession userSession, SaveSelectedCityUseCase saveSelectedCityUseCase, IMenuService menuService)
         {
             _navigator = navigator;
             _getCitiesUseCase = getCitiesUseCase;
-            _getSelectedCityUse = getSelectedCityUseCase;
+            _getSelectedCityUseCase = getSelectedCityUseCase;
             _saveSelectedCityUseCase = saveSelectedCityUseCase;
             _userSession = userSession;
             _userService = userService;
-            _menuService = menuservice;
+            _menuService = menuService;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -66,7 +66,7 @@ namespace RenleVio.Presentation.Startup
         {
             // Menu items are invalidated before the saved city is read, on every appearance.
             await _menuService.InvalidateMenuItems();
-            var selectedCityResponse = await _getSelectedCityUse.Handle(new GetSelectedCityRequestMessage());
+            var selectedCityResponse = await _getSelectedCityUseCase.Handle(new GetSelectedCityRequestMessage());
 
             if (selectedCityResponse.ValidationResult.IsValid)
             {
