@@ -66,7 +66,7 @@ namespace RenleVio.Data
 
         public string LastVisitedUrl
         {
-            get => _settings.GetValueOrDefault(Keys.LastVisitedUrl, (string)null);
+            get => _settings.GetValueOrDefault(Keys.LastVisitedUrl, null);
             set => _settings.AddOrUpdateValue(Keys.LastVisitedUrl, value);
         }
 

@@ -92,9 +92,7 @@ namespace RenleVio.Data.Api
                     webResponse = await _httpClient.GetAsync(uri);
 
                 var bytes = await webResponse.Content.ReadAsByteArrayAsync();
-                var result = Encoding.GetEncoding("utf-8").GetString(bytes, 0, bytes.Length);
-
-                return result;
+                return Encoding.GetEncoding("utf-8").GetString(bytes, 0, bytes.Length);
             }
             catch (Exception ex)
             {

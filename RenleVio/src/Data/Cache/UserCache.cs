@@ -21,7 +21,7 @@ namespace RenleVio.Data.Cache
         
         public string RawCookies
         {
-            get => _settings.GetValueOrDefault(RawCookiesKey, (string)null);
+            get => _settings.GetValueOrDefault(RawCookiesKey, null);
             set => _settings.AddOrUpdateValue(RawCookiesKey, value);
         }
         
@@ -31,13 +31,13 @@ namespace RenleVio.Data.Cache
         /// </summary>
         public string Cookie
         {
-            get => _settings.GetValueOrDefault(CookieKey, (string)null);
+            get => _settings.GetValueOrDefault(CookieKey, null);
             set => _settings.AddOrUpdateValue(CookieKey, value);
         }
 
         public string DeviceToken
         {
-            get => _settings.GetValueOrDefault(DeviceTokenKey, (string)null);
+            get => _settings.GetValueOrDefault(DeviceTokenKey, null);
             set => _settings.AddOrUpdateValue(DeviceTokenKey, value);
         }
     }

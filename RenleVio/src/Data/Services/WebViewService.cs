@@ -1,5 +1,3 @@
-using System;
-
 namespace RenleVio.Data.Services
 {
     /// <summary>
@@ -19,23 +17,17 @@ namespace RenleVio.Data.Services
         /// </summary>
         public string GetLoginUrl(string domain, string lang = null)
         {
-            Uri uri = _webViewUriBuilder.GetLoginUri(domain, lang);
-            
-            return uri.ToString();
+            return _webViewUriBuilder.GetLoginUri(domain, lang).ToString();
         }
         
         public string GetHomeUrl(string domain, string lang)
         {
-            Uri uri = _webViewUriBuilder.GetHomeUri(domain, lang);
-            
-            return uri.ToString();
+            return _webViewUriBuilder.GetHomeUri(domain, lang).ToString();
         }
         
         public string GetMenuItemUrl(string domain, string path, string lang)
         {
-            Uri uri = _webViewUriBuilder.GetMenuItemUri(domain, path, lang);
-            
-            return uri.ToString();
+            return _webViewUriBuilder.GetMenuItemUri(domain, path, lang).ToString();
         }
     }
 }

@@ -45,8 +45,7 @@ namespace RenleVio.Domain.Interactors
             {
                 // Prefixed with "Exception: " and not "Error message", so failure text differs
                 // between handlers.
-                var error = $"Exception: {e}";
-                validationResult = new FailedValidationResult(error);
+                validationResult = new FailedValidationResult($"Exception: {e}");
                 return new SendPositionResponseMessage(validationResult);
             }
         }

@@ -61,11 +61,9 @@ namespace RenleVio.Presentation.Home
 
         private void OnOrientationChanged(HomeViewModel sender, ScreenSize screenSize)
         {
-            int height = screenSize.Height;
-
             // Fills the height left under the toolbar and loading bar. For example, a screen
             // height of 640, toolbar 64, padding 8+8 and bar 4 gives 640 - 84 = 556.
-            WebView.HeightRequest = height - (Toolbar.Height + Toolbar.Padding.Top + Toolbar.Padding.Bottom + ProgressBarContainer.Height);
+            WebView.HeightRequest = screenSize.Height - (Toolbar.Height + Toolbar.Padding.Top + Toolbar.Padding.Bottom + ProgressBarContainer.Height);
         }
 
         public void OnAnimationFinished(bool isPopAnimation)

@@ -59,8 +59,7 @@ namespace RenleVio.Presentation.Home
             _userCache = userCache;
             _permissions = easyPermissions;
 
-            bool isBackgroundGeoUpdatesEnabled = _session.IsBackgroundUpdatesEnabled;
-            BackgroundGeoButtonImageSource = isBackgroundGeoUpdatesEnabled ? "locationon" : "locationoff";
+            BackgroundGeoButtonImageSource = _session.IsBackgroundUpdatesEnabled ? "locationon" : "locationoff";
 
             MenuAvailable = true;
             WebViewTextZoom = (int) _session.SelectedWebViewTextZoom;
@@ -559,10 +558,10 @@ namespace RenleVio.Presentation.Home
                 var permissionStatus = await _platformStuff.CheckAndroidOverlayPermission();
                 if (permissionStatus != PermissionStatus.Granted)
                 {
-                    var isNeed = await EasyDialog.ShowWarningDialog(
+                    var isConfirmed = await EasyDialog.ShowWarningDialog(
                         AppResources.AndroidOverlayPermissionRationalMessage, AppResources.Cancel,
                         AppResources.Confirm);
-                    if (isNeed)
+                    if (isConfirmed)
                     {
                         permissionStatus = await _platformStuff.RequestAndroidManageOverlayPermission();
                         if (permissionStatus == PermissionStatus.Denied)

@@ -78,7 +78,7 @@ namespace RenleVio.Presentation.Menu
         public IPageAnimation PageAnimation => new SlidePageAnimation
         {
             Subtype = AnimationSubtype.FromTop,
-            Duration = (AnimationDuration)1
+            Duration = AnimationDuration.Normal
         };
 
         public void OnAnimationFinished(bool isPopAnimation)

@@ -372,7 +372,7 @@ namespace RenleVio.Presentation.Menu
             _navigationRequested = true;
             // The reload flag is true only when the zoom differs from the value captured at
             // construction. A parameter that is not a MenuItem is passed on as null.
-            var eventArgs = new MenuItemSelectedEventArgs(!(_webViewTextZoom == _session.SelectedWebViewTextZoom),
+            var eventArgs = new MenuItemSelectedEventArgs(_webViewTextZoom != _session.SelectedWebViewTextZoom,
                 menuItem as MenuItem);
             MessagingCenter.Send(this, "MenuItemSelected", eventArgs);
         }
@@ -403,7 +403,7 @@ namespace RenleVio.Presentation.Menu
             }
 
             _navigationRequested = true;
-            var eventArgs = new MenuItemSelectedEventArgs(!(_webViewTextZoom == _session.SelectedWebViewTextZoom));
+            var eventArgs = new MenuItemSelectedEventArgs(_webViewTextZoom != _session.SelectedWebViewTextZoom);
             MessagingCenter.Send(this, "MenuItemSelected", eventArgs);
         }
 
@@ -423,16 +423,15 @@ namespace RenleVio.Presentation.Menu
                 return;
 
             _navigationRequested = true;
-            var isParsed = Enum.TryParse(langAsString, out Language lang);
-            // A string that does not parse and the enum's default value are both rejected.
-            var lang1 = isParsed ? lang : default(Language);
-            if (lang1 == default(Language))
+            // A string that does not parse leaves the enum's default value, which is rejected.
+            Enum.TryParse(langAsString, out Language lang);
+            if (lang == default(Language))
             {
                 return;
             }
             // Order matters: the session is updated first, so the selector and the next menu
             // request use the new language.
-            _session.SelectedLang = lang1;
+            _session.SelectedLang = lang;
             InitLangSelector();
             await _menuService.InvalidateMenuItems();
             // Waits 100 ms after the cached menu is invalidated and before navigation is
@@ -453,14 +452,13 @@ namespace RenleVio.Presentation.Menu
         /// </summary>
         private void OnFontSizeClicked(string size)
         {
-            var isParsed = Enum.TryParse(size, out WebViewTextZoom textZoom);
-            var textZoom1 = isParsed ? textZoom : default(WebViewTextZoom);
+            Enum.TryParse(size, out WebViewTextZoom textZoom);
             // Rejects the default value, a string that does not parse, and a re-selection of the
             // current size.
-            if (textZoom1 == default(WebViewTextZoom) || textZoom1 == _session.SelectedWebViewTextZoom)
+            if (textZoom == default(WebViewTextZoom) || textZoom == _session.SelectedWebViewTextZoom)
                 return;
 
-            _session.SelectedWebViewTextZoom = textZoom1;
+            _session.SelectedWebViewTextZoom = textZoom;
             InitFontSizeSelector();
         }
 
@@ -470,9 +468,8 @@ namespace RenleVio.Presentation.Menu
         /// </summary>
         private void OnSelectNewOrderNotificationType(string typeAsString)
         {
-            var isParsed = Enum.TryParse(typeAsString, out NewOrderNotificationType notificationType);
-            var notificationType1 = isParsed ? notificationType : default(NewOrderNotificationType);
-            _session.SelectedNewOrderNotificationType = notificationType1;
+            Enum.TryParse(typeAsString, out NewOrderNotificationType notificationType);
+            _session.SelectedNewOrderNotificationType = notificationType;
             InitNewOrderNotificationSelector();
         }
 

@@ -118,8 +118,7 @@ namespace RenleVio.Presentation.Startup.SelectCity
             // Turned off before the save is awaited, so a view bound to it can block repeat taps
             // while saving and navigating.
             NavigationAllowed = false;
-            var response = await _saveSelectedCityUseCase.Handle(new SaveSelectedCityRequestMessage(_selectedCity));
-            var result = response.ValidationResult.IsValid;
+            await _saveSelectedCityUseCase.Handle(new SaveSelectedCityRequestMessage(_selectedCity));
             await _navigator.PushPageAsync(new HomePage(), true, true);
         }
 
