@@ -98,7 +98,7 @@ namespace RenleVio.Droid
 						}
 					}
 
-					Color redColor = Color.ParseColor("#ffffff");
+					Color whiteColor = Color.ParseColor("#ffffff");
 
 					// The channel is chosen from the sound name. On Android 8 and later the
 					// channel's own sound is the one played.
@@ -108,7 +108,7 @@ namespace RenleVio.Droid
 						.SetAutoCancel(true)
 						.SetSound(defaultSoundUri)
 						.SetSmallIcon(Resource.Drawable.app_icon)
-						.SetColor((int)redColor)
+						.SetColor((int)whiteColor)
 						.SetLargeIcon(BitmapFactory.DecodeResource(this.ApplicationContext.Resources, Resource.Mipmap.ic_app))
 						.SetDefaults((int)(NotificationDefaults.Vibrate | NotificationDefaults.Lights))
 						.SetContentIntent(pendingIntent);

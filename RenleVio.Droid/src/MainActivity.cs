@@ -193,9 +193,9 @@ namespace RenleVio.Droid
 
             if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
-                var intent1 = new Intent(Android.Provider.Settings.ActionManageOverlayPermission,
+                var intent = new Intent(Android.Provider.Settings.ActionManageOverlayPermission,
                     Android.Net.Uri.Parse("package:" + PackageName));
-                StartActivityForResult(intent1, ActionManageOverlayPermissionRequestCode);
+                StartActivityForResult(intent, ActionManageOverlayPermissionRequestCode);
             }
             else
             {

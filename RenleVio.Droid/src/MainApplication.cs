@@ -40,7 +40,7 @@ namespace RenleVio.Droid
             // so a new sound needs a new channel ID; re-creating an existing ID each launch has no
             // effect on them.
             if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
-                CreateNotificationChannelsChannels();
+                CreateNotificationChannels();
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace RenleVio.Droid
         #endregion
 
         [TargetApi(Value = (int)BuildVersionCodes.O)]
-        private void CreateNotificationChannelsChannels()
+        private void CreateNotificationChannels()
         {
             var notificationManager = NotificationManager.FromContext(this);
 
@@ -89,21 +89,19 @@ namespace RenleVio.Droid
             var alarmChannel = new NotificationChannel(GetString(Resource.String.channelId_alarm), GetString(Resource.String.channelName_alarm), NotificationImportance.High);
             var alarmAudioAttributes = new AudioAttributes.Builder().SetContentType(AudioContentType.Sonification).SetUsage(AudioUsageKind.Notification).Build();
 
-            // This channel carries the deactivated ID and the off sound.
-            var alarmScheduleOnChannel = new NotificationChannel(GetString(Resource.String.channelId_alarmScheduleDeactivated), GetString(Resource.String.channelName_alarmScheduleDeactivated), NotificationImportance.High);
-            alarmScheduleOnChannel.SetSound(AndroidUtils.GetRawResourceUriById(this, Resource.Raw.alarm_schedule_off), alarmAudioAttributes);
+            var alarmScheduleDeactivatedChannel = new NotificationChannel(GetString(Resource.String.channelId_alarmScheduleDeactivated), GetString(Resource.String.channelName_alarmScheduleDeactivated), NotificationImportance.High);
+            alarmScheduleDeactivatedChannel.SetSound(AndroidUtils.GetRawResourceUriById(this, Resource.Raw.alarm_schedule_off), alarmAudioAttributes);
 
-            // This channel carries the activated ID and the on sound.
-            var alarmScheduleOffChannel = new NotificationChannel(GetString(Resource.String.channelId_alarmScheduleActivated), GetString(Resource.String.channelName_alarmScheduleActivated), NotificationImportance.High);
-            alarmScheduleOffChannel.SetSound(AndroidUtils.GetRawResourceUriById(this, Resource.Raw.alarm_schedule_on), alarmAudioAttributes);
+            var alarmScheduleActivatedChannel = new NotificationChannel(GetString(Resource.String.channelId_alarmScheduleActivated), GetString(Resource.String.channelName_alarmScheduleActivated), NotificationImportance.High);
+            alarmScheduleActivatedChannel.SetSound(AndroidUtils.GetRawResourceUriById(this, Resource.Raw.alarm_schedule_on), alarmAudioAttributes);
 
             var geoPingChannel = new NotificationChannel(GetString(Resource.String.channelId_geoPing), GetString(Resource.String.channelName_geoPing), NotificationImportance.High);
             geoPingChannel.SetSound(AndroidUtils.GetRawResourceUriById(this, Resource.Raw.alarm_schedule_geo), alarmAudioAttributes);
 
             // Channels must exist before notifications are posted to them from Android O on.
             notificationManager.CreateNotificationChannel(alarmChannel);
-            notificationManager.CreateNotificationChannel(alarmScheduleOnChannel);
-            notificationManager.CreateNotificationChannel(alarmScheduleOffChannel);
+            notificationManager.CreateNotificationChannel(alarmScheduleDeactivatedChannel);
+            notificationManager.CreateNotificationChannel(alarmScheduleActivatedChannel);
             notificationManager.CreateNotificationChannel(geoPingChannel);
 
         }

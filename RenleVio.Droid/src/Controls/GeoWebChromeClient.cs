@@ -95,7 +95,7 @@ namespace RenleVio.Droid.Controls
                 File photoFile = null;
                 try
                 {
-                    photoFile = СreateImageFile(activity);
+                    photoFile = CreateImageFile(activity);
                 }
                 catch (System.Exception ex)
                 {
@@ -141,7 +141,7 @@ namespace RenleVio.Droid.Controls
             _uploadMessage = null;
         }
 
-        private File СreateImageFile(Context context)
+        private File CreateImageFile(Context context)
         {
             var timeStamp = new Java.Text.SimpleDateFormat("yyyyMMdd_HHmmss").Format(new Java.Util.Date());
             var imageFileName = "JPEG_" + timeStamp + "_";

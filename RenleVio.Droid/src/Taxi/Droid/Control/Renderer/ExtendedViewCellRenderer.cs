@@ -11,12 +11,12 @@ namespace Taxi.Droid.Control.Renderer
     public class ExtendedViewCellRenderer : Xamarin.Forms.Platform.Android.ViewCellRenderer
     {
         protected override View GetCellCore(Xamarin.Forms.Cell item, View convertView, ViewGroup parent, Context context) {
-            var view = (ExtendedViewCell)item;
+            var cell = (ExtendedViewCell)item;
 
             var listView = parent as ListView;
             if (listView != null)
             {
-                if (!view.SelectionEnabled)
+                if (!cell.SelectionEnabled)
                 {
                     listView.SetSelector(Android.Resource.Color.Transparent);
                     listView.CacheColorHint = Color.Transparent;
