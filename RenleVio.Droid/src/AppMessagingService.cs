@@ -86,7 +86,7 @@ namespace RenleVio.Droid
 							// Keeps the text before the first dot, e.g. "neworder.mp3" gives
 							// "neworder". If there is no dot, IndexOf returns -1 and Substring
 							// throws, so the default sound and channel stay in use.
-							soundName = sound.Substring(0, data["sound"].IndexOf('.'));
+							soundName = sound.Substring(0, sound.IndexOf('.'));
 							Android.Net.Uri uri = AndroidUtils.GetRawResourceUriByName(ApplicationContext, soundName);
 							if (uri != null)
 							{

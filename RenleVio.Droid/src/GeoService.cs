@@ -85,7 +85,6 @@ namespace RenleVio.Droid
             try
             {
                 _geolocator = CrossGeolocator.Current;
-                var enabled = CrossGeolocator.Current.IsGeolocationAvailable;
 
                 _geolocator.DesiredAccuracy = 20;
 
@@ -285,7 +284,7 @@ namespace RenleVio.Droid
                 .SetAutoCancel(true)
                 .SetSound(sound)
                 .SetSmallIcon(Resource.Mipmap.ic_launcher_round)
-                .SetDefaults(6)
+                .SetDefaults((int)(NotificationDefaults.Vibrate | NotificationDefaults.Lights))
                 .SetOnlyAlertOnce(true)
                 .SetContentIntent(resultPendingIntent);
 

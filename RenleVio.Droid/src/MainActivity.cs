@@ -93,10 +93,7 @@ namespace RenleVio.Droid
         private bool _backButtonPressed;
         public override void OnBackPressed()
         {
-
-            var isMainPage = App.IsMainPage;
-
-            if (isMainPage)
+            if (App.IsMainPage)
             {
                 if (_backButtonPressed)
                 {
@@ -206,7 +203,7 @@ namespace RenleVio.Droid
         }
 
         private const int BackgroundLocationPermissionRequestCode = 567;
-        [RequiresApi(Value = 29) ]
+        [RequiresApi(Value = (int)BuildVersionCodes.Q)]
         public System.Threading.Tasks.Task<PermissionStatus> RequestBackgroundLocationPermission()
         {
             if (_runtimePermissionTcs != null)

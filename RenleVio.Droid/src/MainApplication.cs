@@ -34,12 +34,12 @@ namespace RenleVio.Droid
             // Registered in OnCreate, which runs before any activity exists, so the first
             // activity's callbacks are seen.
             RegisterActivityLifecycleCallbacks(this);
-            if ((int)Build.VERSION.SdkInt <= 19)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.Kitkat)
                 CookieSyncManager.CreateInstance(this);
             // Channel sound and importance cannot be changed by the app after the first creation,
             // so a new sound needs a new channel ID; re-creating an existing ID each launch has no
             // effect on them.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 CreateNotificationChannels();
         }
 

@@ -54,8 +54,6 @@ namespace Plugin.Geolocator.Abstractions
 
         double DesiredAccuracy { get; set; }
 
-        bool IsGeolocationAvailable { get; }
-
         bool IsGeolocationEnabled { get; }
 
         bool IsListening { get; }
@@ -90,8 +88,6 @@ namespace Plugin.Geolocator
 #pragma warning restore CS0067
 
         public double DesiredAccuracy { get; set; } = 100;
-
-        public bool IsGeolocationAvailable => true;
 
         public bool IsGeolocationEnabled => _manager.IsProviderEnabled(LocationManager.GpsProvider);
 

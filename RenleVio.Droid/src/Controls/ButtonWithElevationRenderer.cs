@@ -21,7 +21,7 @@ namespace RenleVio.Droid.Controls
         {
             base.OnElementChanged(e);
             var typedValue = new TypedValue();
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Context!.Theme!.ResolveAttribute(Resource.Attribute.selectableItemBackgroundBorderless, typedValue, true);
             }

@@ -73,13 +73,12 @@ namespace RenleVio.Droid.Controls
         public override bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, WebChromeClient.FileChooserParams fileChooserParams)
         {
             TryGetPhoto(filePathCallback);
-            var result = true;
 
             GC.KeepAlive(webView);
             GC.KeepAlive(filePathCallback);
             GC.KeepAlive(fileChooserParams);
 
-            return result;
+            return true;
         }
 
         private async void TryGetPhoto(IValueCallback filePathCallback)
@@ -157,7 +156,7 @@ namespace RenleVio.Droid.Controls
 
         private bool IsPreLollipop()
         {
-            return (int)Build.VERSION.SdkInt < 21;
+            return Build.VERSION.SdkInt < BuildVersionCodes.Lollipop;
         }
 
         protected override void Dispose(bool disposing)

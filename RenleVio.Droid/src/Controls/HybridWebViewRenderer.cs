@@ -48,7 +48,7 @@ namespace RenleVio.Droid.Controls
                 webView.Settings.SetPluginState(WebSettings.PluginState.On);
                 webView.Settings.TextZoom = 100;
 
-                if ((int)Build.VERSION.SdkInt > 16)
+                if (Build.VERSION.SdkInt > BuildVersionCodes.JellyBean)
                 {
                     webView.Settings.MediaPlaybackRequiresUserGesture = false;
                 }
@@ -78,7 +78,7 @@ namespace RenleVio.Droid.Controls
                 hybridWebView.LoadUrlEvent += LoadUrl;
 
                 Control.Settings.TextZoom = hybridWebView.TextZoom;
-                Control.AddJavascriptInterface(new JsBridge(this), $"{AndroidJsInterfaceName}");
+                Control.AddJavascriptInterface(new JsBridge(this), AndroidJsInterfaceName);
                 Control.LoadUrl(Element.Uri);
             }
         }
@@ -149,7 +149,7 @@ namespace RenleVio.Droid.Controls
 
             try
             {
-                if ((int)Build.VERSION.SdkInt >= 19)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 {
                     Control.EvaluateJavascript(script, null);
                 }

@@ -43,8 +43,7 @@ namespace RenleVio.Droid.Services
 		/// <param name="domain">Domain.</param>
 		public string GetRawCookies(string domain)
 		{
-			var rawCookies = CookieManager.Instance.GetCookie(domain);
-			return rawCookies;
+			return CookieManager.Instance.GetCookie(domain);
 		}
 
 		/// <summary>
@@ -87,7 +86,7 @@ namespace RenleVio.Droid.Services
 
 			// API 21 and later use the asynchronous removal that takes a callback. Older versions
 			// use the synchronous call.
-			if ((int)Build.VERSION.SdkInt >= 21)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
 				cookieManager.RemoveAllCookies(this);
 			else
 				cookieManager.RemoveAllCookie();
@@ -102,7 +101,7 @@ namespace RenleVio.Droid.Services
 		/// </summary>
 		public void SyncCookies()
 		{
-			if ((int)Build.VERSION.SdkInt >= 21)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
 				CookieManager.Instance.Flush();
 			else
 				CookieSyncManager.Instance.Sync();
@@ -111,7 +110,7 @@ namespace RenleVio.Droid.Services
 		private void SetCookieInternal(string domain, string cookie)
 		{
 			CookieManager cookieManager = CookieManager.Instance;
-			if ((int)Build.VERSION.SdkInt >= 21)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
 				cookieManager.SetCookie(domain, cookie, new SetCookieValueCallback());
 			else
 				cookieManager.SetCookie(domain, cookie);

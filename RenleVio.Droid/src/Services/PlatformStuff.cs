@@ -118,7 +118,7 @@ namespace RenleVio.Droid.Services
 
         public Task<PermissionStatus> CheckAndroidOverlayPermission()
         {
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
             {
 
                 if (Android.Provider.Settings.CanDrawOverlays(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity))
@@ -199,7 +199,7 @@ namespace RenleVio.Droid.Services
         }
 
         public bool IsAtLeastAndroidR(){
-            return (int)Build.VERSION.SdkInt >= 30;
+            return Build.VERSION.SdkInt >= BuildVersionCodes.R;
         }
     }
 }

@@ -18,10 +18,13 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        JellyBean = 16,
+        Kitkat = 19,
         Lollipop = 21,
         M = 23,
         O = 26,
-        Q = 29
+        Q = 29,
+        R = 30
     }
 
     public static class Build
