@@ -47,16 +47,14 @@ namespace RenleVio.Droid.Controls
 
         public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
         {
-            var url = request.Url;
-            return PerformCallOrDial(url);
+            return PerformCallOrDial(request.Url);
         }
 
         [TargetApi(Value = (int)BuildVersionCodes.M)]
         [Obsolete]
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
-            var uri = Android.Net.Uri.Parse(url);
-            return PerformCallOrDial(uri);
+            return PerformCallOrDial(Android.Net.Uri.Parse(url));
         }
 
         private bool PerformCallOrDial(Android.Net.Uri uri)

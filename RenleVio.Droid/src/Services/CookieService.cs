@@ -53,27 +53,27 @@ namespace RenleVio.Droid.Services
 		public string GetCookie(string domain)
 		{
 			var rawCookies = CookieManager.Instance.GetCookie(domain);
-			string cookies = null;
+			string cookie = null;
 			if (!string.IsNullOrWhiteSpace(rawCookies))
 			{
-				var breakCookies = rawCookies.Split(';');
-				foreach (var breakCookie in breakCookies)
+				var parts = rawCookies.Split(';');
+				foreach (var part in parts)
 				{ 
-					if (breakCookie.Contains("cookie"))
+					if (part.Contains("cookie"))
 					{
 						var separator = new string[] { "=" };
 						// Only the first '=' separates the value. A part with no '=' has no value
 						// and is passed over.
-						var str = breakCookie.Split(separator, 2, StringSplitOptions.None);
-						if(str.Length > 1)
+						var nameAndValue = part.Split(separator, 2, StringSplitOptions.None);
+						if(nameAndValue.Length > 1)
 						{ 
-							cookies = str[1];
+							cookie = nameAndValue[1];
 							break;
 						}
 					}
 				}
 			}
-			return cookies ?? string.Empty;
+			return cookie ?? string.Empty;
 		}
 
 		public void ClearCoockie(string domain)
